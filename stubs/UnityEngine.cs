@@ -21,7 +21,7 @@ namespace UnityEngine
 			GameObject copy = part.gameObject.Clone(null);
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			foreach(GameObject g in copy.Tree())
+			foreach(GameObject g in copy.Tree().Where(g => g.active))
 			{
 				g.Wake();
 			}
