@@ -333,10 +333,6 @@ public class MainGame : MonoBehaviour
 		Transform tempTrans = null;
 		Vector3 tempPos = Vector3.zero;
 		
-		// The one-second wait lets the tapped number show and its sound play before the block
-		// moves.
-		yield return new WaitForSeconds(1);
-		
 		// Tapping the goal or starting block only shows its number and never counts as an answer.
 		if(clicked == theBlocks[0] || clicked == theBlocks[1])
 		{
@@ -344,6 +340,10 @@ public class MainGame : MonoBehaviour
 		}
 
 		gameIsPaused = true;
+		
+		// The one-second wait lets the tapped number show and its sound play before the block
+		// moves.
+		yield return new WaitForSeconds(1);
 		
 		tempTrans = clicked.transform.parent;
 		tempPos = clicked.transform.position;

@@ -154,7 +154,9 @@ public class GameTests
 		Block right = RightAnswer();
 		string start = Round(true)[1].myNumber.ToString();
 		Tap(right);
-		scene.Wait(1);
+		// A second tap within the second is ignored.
+		Tap(right);
+		scene.Wait(0.9f);
 		foreach(string shown in new[] { right.myNumber.ToString(), start, "10" })
 		{
 			scene.Wait(1);
