@@ -165,11 +165,6 @@ namespace UnityEngine
 				Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");
 			}
 		}
-		
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
 	}
 	
 	public class Component : Object
