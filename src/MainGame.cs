@@ -586,15 +586,15 @@ public class MainGame : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Hide takes true to hide, so show=false makes the bars and text visible.
+	/// Hide takes true to hide, so hide=false makes the bars and text visible.
 	/// </summary>
-	void MedalProgress(bool show)
+	void MedalProgress(bool hide)
 	{
 		foreach(UIProgressBar bar in medals)
 		{
-			bar.Hide(show);
+			bar.Hide(hide);
 		}
-		gratzText.Hide(show);
+		gratzText.Hide(hide);
 	}
 	
 	public bool GetPaused()
