@@ -388,7 +388,7 @@ public class MainGame : MonoBehaviour
 		
 		if(tenGame)
 		{
-			// 6.75 is 9 units of 0.75, the start of the tenth unit; 6 is the eighth... the start
+			// 6.75 is 9 units of 0.75, the start of the tenth unit; 6 is 8 units, the start
 			// of the ninth unit in the nine game.
 			blockPos1 = new Vector3(tenBlockPosition.position.x + 6.75f, tenBlockPosition.position.y - 1, -0.1f);
 			blockPos2 = new Vector3(tenBlockPosition.position.x, tenBlockPosition.position.y - 1, -0.1f);
